@@ -1,0 +1,8 @@
+using System;
+namespace TwofooCatcher
+{
+	public interface IIChContentPanel
+	{
+		event EventHandler BackButtonClicked;
+	}
+}

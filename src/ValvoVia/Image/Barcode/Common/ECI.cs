@@ -1,0 +1,53 @@
+using System;
+
+namespace ValvoVia.Image.Barcode.Common
+{
+    /// <summary>
+    /// Encapsulates a Character Set ECI, according to "Extended Channel Interpretations" 5.3.1.1
+    /// of ISO 18004.
+    /// </summary>
+    public abstract class ECI
+    {
+        public virtual int Value
+        {
+            get
+            {
+                return value_Renamed;
+            }
+
+        }
+        private int value_Renamed;
+
+        /// <summary>
+        /// Internal, so only types in this assembly can derive from it and supply values.
+        /// </summary>
+        internal ECI(int value_Renamed)
+        {
+            this.value_Renamed = value_Renamed;
+        }
+
+        /// <summary>
+        /// <param name="value">character set ECI value
+        ///
+        /// </param>
+        /// <returns> {@code CharacterSetECI} representing ECI of given value, or null if it is legal but
+        /// unsupported
+        /// </returns>
+        /// <exception cref="ArgumentException">if ECI value is invalid</exception>
+        public static ECI getECIByValue(int value_Renamed)
+        {
+            // Values outside 0 to 999999 are rejected.
+            if (value_Renamed < 0 || value_Renamed > 999999)
+            {
+                throw new ArgumentException("Bad ECI value: " + value_Renamed);
+            }
+            // Values of 900 and above are legal here but return null.
+            if (value_Renamed < 900)
+            {
+                // Character set ECIs use 000000 - 000899
+                return CharacterSetECI.getCharacterSetECIByValue(value_Renamed);
+            }
+            return null;
+        }
+    }
+}
