@@ -3,6 +3,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Documents;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://metro.mahapps.com/winfx/xaml/controls", "MahApps.Metro.Controls")]
@@ -34,9 +35,12 @@ namespace MahApps.Metro.Controls
             Panel.AppendChild(Commands);
             Panel.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
 
+            FrameworkElementFactory Adorners = new FrameworkElementFactory(typeof(AdornerDecorator));
+            Adorners.AppendChild(Panel);
+
             FrameworkElementFactory Root = new FrameworkElementFactory(typeof(Border));
             Root.SetValue(Border.BackgroundProperty, new TemplateBindingExtension(BackgroundProperty));
-            Root.AppendChild(Panel);
+            Root.AppendChild(Adorners);
 
             Template = new ControlTemplate(typeof(MetroWindow)) { VisualTree = Root };
         }
