@@ -82,10 +82,11 @@ namespace TwofooCatcher
 					{
 						try
 						{
-							// 실제로 파일(또는 폴더)이 다운받아졌는지 확인
+							// 실제로 폴더가 있는지 확인(파일은 열지 않음 -> 실행될 수 있으니까)
 							FileAttributes	FA = File.GetAttributes(StrPath); // throw -> non-existent network path
 
-							bShellOpenOk = SharedUtil.ShellOpen( StrPath );   // 이미 다운받았으면 열어보기
+							if ((FA & FileAttributes.Directory) == FileAttributes.Directory)
+								bShellOpenOk = SharedUtil.ShellOpen( StrPath );   // 폴더면 열어보기
 						}
 						catch{}
 					});
