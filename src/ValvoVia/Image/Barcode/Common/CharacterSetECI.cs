@@ -6,20 +6,20 @@ namespace ValvoVia.Image.Barcode.Common
     /// </summary>
     public sealed class CharacterSetECI : ECI
     {
-        private CharacterSetECI(int value_Renamed) : base(value_Renamed)
+        private CharacterSetECI(int value) : base(value)
         {
         }
 
         /// <returns> the CharacterSetECI of the value, or null if the value is legal but not
         /// assigned to a character set
         /// </returns>
-        public static CharacterSetECI getCharacterSetECIByValue(int value_Renamed)
+        public static CharacterSetECI getCharacterSetECIByValue(int value)
         {
             // 0 to 30 are assigned but for 14 and 19; 170 is ISO 646 invariant.
-            if (((value_Renamed >= 0) && (value_Renamed <= 30) && (value_Renamed != 14) && (value_Renamed != 19))
-                || (value_Renamed == 170))
+            if (((value >= 0) && (value <= 30) && (value != 14) && (value != 19))
+                || (value == 170))
             {
-                return new CharacterSetECI(value_Renamed);
+                return new CharacterSetECI(value);
             }
 
             return null;

@@ -12,40 +12,39 @@ namespace ValvoVia.Image.Barcode.Common
         {
             get
             {
-                return value_Renamed;
+                return value;
             }
 
         }
-        private int value_Renamed;
+        private int value;
 
         /// <summary>
         /// Internal, so only types in this assembly can derive from it and supply values.
         /// </summary>
-        internal ECI(int value_Renamed)
+        internal ECI(int value)
         {
-            this.value_Renamed = value_Renamed;
+            this.value = value;
         }
 
-        /// <summary>
         /// <param name="value">character set ECI value
         ///
         /// </param>
-        /// <returns> {@code CharacterSetECI} representing ECI of given value, or null if it is legal but
+        /// <returns> <see cref="CharacterSetECI"/> representing ECI of given value, or null if it is legal but
         /// unsupported
         /// </returns>
         /// <exception cref="ArgumentException">if ECI value is invalid</exception>
-        public static ECI getECIByValue(int value_Renamed)
+        public static ECI getECIByValue(int value)
         {
             // Values outside 0 to 999999 are rejected.
-            if (value_Renamed < 0 || value_Renamed > 999999)
+            if (value < 0 || value > 999999)
             {
-                throw new ArgumentException("Bad ECI value: " + value_Renamed);
+                throw new ArgumentException("Bad ECI value: " + value);
             }
             // Values of 900 and above are legal here but return null.
-            if (value_Renamed < 900)
+            if (value < 900)
             {
                 // Character set ECIs use 000000 - 000899
-                return CharacterSetECI.getCharacterSetECIByValue(value_Renamed);
+                return CharacterSetECI.getCharacterSetECIByValue(value);
             }
             return null;
         }
