@@ -18,11 +18,11 @@ namespace TwofooCatcher
         {
             InitializeComponent();
 
-            VersionNumberTextBlock.Text = "1.0.0";
+            VersionNumberTextBlock.Text = DefaultValues.AppVersion;
             HomepageUrlTextBlock.Text = "http://telsaza.example/fil3tr33#catcher";
 
             CopyrightTextBlock.Inlines.Clear();
-            CopyrightTextBlock.Inlines.Add(new Run("Copyright © 2015 Telsaza Networks"));
+            CopyrightTextBlock.Inlines.Add(new Run(DefaultValues.CopyrightTextLine_1));
             CopyrightTextBlock.Inlines.Add(new LineBreak());
             CopyrightTextBlock.Inlines.Add(new Run("All rights reserved. | http://telsaza.example"));
         }
@@ -45,8 +45,8 @@ namespace TwofooCatcher
                 Run r = tb.Inlines.LastInline as Run;
                 if ((r != null) && (!string.IsNullOrWhiteSpace(StrUrl = r.Text)))
                 {
-                    if (StrUrl.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
-                            || StrUrl.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                    if (StrUrl.StartsWith(URL.SchemeStart_HTTP, StringComparison.OrdinalIgnoreCase)
+                            || StrUrl.StartsWith(URL.SchemeStart_HTTPS, StringComparison.OrdinalIgnoreCase))
                     {
                         SharedUtil.ShellOpen(StrUrl);
                     }

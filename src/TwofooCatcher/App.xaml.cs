@@ -13,7 +13,7 @@ namespace TwofooCatcher
         /// </summary>
         public static string GetFileSaveToPath()
         {
-            return SharedUtil.GetOsDownloadsPath("Twofoo");
+            return SharedUtil.GetOsDownloadsPath(DefaultValues.SaveToFolderName);
         }
     }
 }

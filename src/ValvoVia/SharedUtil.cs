@@ -380,10 +380,10 @@ namespace ValvoVia
             {
                 StrErr = string.Format("{0} name cannot be empty.", StrNameLabel ?? string.Empty);
             }
-            else if (StrName.IndexOfAny("\\/:*?\"<>|".ToCharArray()) >= 0)
+            else if (StrName.IndexOfAny(SharedConst.InvalidFileNameChars.ToCharArray()) >= 0)
             {
                 StrErr = string.Format("{0} name cannot contain any of the following characters:  ", StrNameLabel ?? string.Empty)
-                        + string.Join(" ", "\\/:*?\"<>|".ToCharArray());
+                        + string.Join(" ", SharedConst.InvalidFileNameChars.ToCharArray());
             }
 
             if (!string.IsNullOrEmpty(StrErr))
