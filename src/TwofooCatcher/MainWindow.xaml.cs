@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Media.Animation;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -78,7 +77,7 @@ namespace TwofooCatcher
 					TwofooPushStatusPanel_SHOW( StrPath ); // show explanation
 
 					bool bShellOpenOk = false;
-					await System.Threading.Tasks.Task.Run(() =>
+					await Task.Run(() =>
 					{
 						try
 						{
@@ -416,7 +415,7 @@ namespace TwofooCatcher
 			if (LayoutRootCtrl.Content != null && LayoutRootCtrl.Content.GetType() == NewPanelType)
 				return;
 
-			ShowPanel( System.Activator.CreateInstance( NewPanelType ) );
+			ShowPanel( Activator.CreateInstance( NewPanelType ) );
 		}
 
 		private void ShowMessageBox(string StrMsg, MessageBoxImage enIcon = MessageBoxImage.None)

@@ -268,11 +268,9 @@ namespace ValvoVia
         /// </summary>
         public static byte[] ExtractByteArray(byte[] BLOB_src, int iStart, int iLen, bool bSkipLeadingZeros = false)
         {
-            int iEnd;
-
             if (bSkipLeadingZeros)
             {
-                for (; iLen > 0 && (iStart < (iEnd = (iStart + iLen)) && (BLOB_src[iStart] == 0)); iStart++, iLen--)
+                for (; iLen > 0 && (iStart < (iStart + iLen) && (BLOB_src[iStart] == 0)); iStart++, iLen--)
                 {
                 }
             }

@@ -77,12 +77,12 @@ namespace ValvoVia
             // R=200 gives a ratio of about 0.502, so R becomes 100 after truncation.
             if (clSrc.A < 255)
             {
-                double dRatio = ((double)clSrc.A / (double)255);
+                double dRatio = ((double)clSrc.A / 255);
                 return String.Format(
                     "#{0:x2}{1:x2}{2:x2}"
-                    , (byte)((double)clSrc.R * dRatio)
-                    , (byte)((double)clSrc.G * dRatio)
-                    , (byte)((double)clSrc.B * dRatio)
+                    , (byte)(clSrc.R * dRatio)
+                    , (byte)(clSrc.G * dRatio)
+                    , (byte)(clSrc.B * dRatio)
                     );
             }
             else
@@ -96,7 +96,7 @@ namespace ValvoVia
             string StrAlpha = "1.0";
             if (clSrc.A < 255)
             {
-                double dRatio = ((double)clSrc.A / (double)255);
+                double dRatio = ((double)clSrc.A / 255);
                 // Invariant culture keeps the decimal point regardless of locale. A=128 gives
                 // "0.50".
                 StrAlpha = dRatio.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
@@ -130,7 +130,7 @@ namespace ValvoVia
                             return Color.FromArgb(0xff
                                 , Convert.ToByte(StrSrc.Substring(1, 2), 16)
                                 , Convert.ToByte(StrSrc.Substring(3, 2), 16)
-                                , Convert.ToByte(StrSrc.Substring(5, 2), 16)); ;
+                                , Convert.ToByte(StrSrc.Substring(5, 2), 16));
                         }
                         catch
                         {
@@ -156,7 +156,7 @@ namespace ValvoVia
                             return Color.FromArgb(0xff
                                 , Convert.ToByte(StrSrc.Substring(1, 2), 16)
                                 , Convert.ToByte(StrSrc.Substring(3, 2), 16)
-                                , Convert.ToByte(StrSrc.Substring(5, 2), 16)); ;
+                                , Convert.ToByte(StrSrc.Substring(5, 2), 16));
                         }
                         catch
                         {
