@@ -46,7 +46,7 @@ namespace TwofooCatcher.Tests
 		}
 
 		[Fact]
-		public void PushJob()
+		public void SavesPushedFilesAndPassesOpenRequests()
 		{
 			using (TcpClient Phone = new TcpClient( "127.0.0.1", m_iPort ))
 			{
