@@ -45,8 +45,7 @@ namespace TwofooCatcher
                 Run r = tb.Inlines.LastInline as Run;
                 if ((r != null) && (!string.IsNullOrWhiteSpace(StrUrl = r.Text)))
                 {
-                    if (StrUrl.StartsWith(URL.SchemeStart_HTTP, StringComparison.OrdinalIgnoreCase)
-                            || StrUrl.StartsWith(URL.SchemeStart_HTTPS, StringComparison.OrdinalIgnoreCase))
+                    if (URL.IsHttpOrHttps(StrUrl))
                     {
                         SharedUtil.ShellOpen(StrUrl);
                     }
